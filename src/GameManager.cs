@@ -98,7 +98,8 @@ public class GameManager : MonoBehaviour
             }
         }
         // This runs outside the timer block, and setting isMissionComplete stops the timer from
-        // the next frame. The complete panel comes from NoRemindMelatter calling onMissionEnd.
+        // the next frame. The complete panel comes from either answer to the rate panel calling
+        // onMissionEnd.
         if (!isMissionFailed && speedBumpPassed >= totalSpeedBumps)
         {
             isMissionComplete = true;
@@ -120,6 +121,7 @@ public class GameManager : MonoBehaviour
     {
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.carbump.Extreme.speedbump.crosy.road.speedbreaker.challenge");
         ratePanel.SetActive(false);
+        onMissionEnd();
     }
     public void NoRemindMelatter()
     {
@@ -152,13 +154,13 @@ public class GameManager : MonoBehaviour
                 totalTimeComplete.text = levelTime[PlayerPrefs.GetInt("LevelID")].ToString();
                 int levelNO = PlayerPrefs.GetInt("LevelComplete");
                 // Progress advances only when the level played equals LevelComplete. The cap keeps
-                // the stored value at 3 or less: LevelID 3 with LevelComplete 3 gives 4, which is
+                // the stored value at 4 or less: LevelID 4 with LevelComplete 4 gives 5, which is
                 // not saved.
                 if (PlayerPrefs.GetInt("LevelID") == levelNO)
                 {
                     levelNO++;
                 }
-                if (levelNO < 4)
+                if (levelNO < 5)
                 {
                     PlayerPrefs.SetInt("LevelComplete", levelNO);
                 }

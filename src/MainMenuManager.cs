@@ -41,7 +41,7 @@ public class MainMenuManager : MonoBehaviour
         initAdmob();
         // Removes the banner that GameManager shows in game, by its "defaultBanner" name.
         RemoveBanner();
-        // Number of level locks to hide. It is 0 on first run, and GameManager stores at most 3.
+        // Number of level locks to hide. It is 0 on first run, and GameManager stores at most 4.
         levelNo = PlayerPrefs.GetInt("LevelComplete");
         mainmenuPanel.SetActive(true);
         levelSelectionPanel.SetActive(false);

@@ -155,6 +155,26 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void RatingOpensTheStoreThenShowsCompleteAndPays()
+    {
+        PlayLevel(1, 2);
+        Assert.Contains("mission complete: cash 2, bumps 2, time 90 |", Do("YesRateUs"));
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", output.ToString());
+    }
+
+    [Fact]
+    public void CompletingLevelsZeroToThreeUnlocksEveryLevel()
+    {
+        for (int level = 0; level < 4; level++)
+        {
+            PlayLevel(level, level + 1);
+            Do("NoRemindMelatter", "mainMenu");
+        }
+        Assert.Equal(4, PlayerPrefs.GetInt("LevelComplete"));
+        Assert.EndsWith("locks on levels", Host.Screen());
+    }
+
+    [Fact]
     public void EscapePausesAndStopsTheClockUntilResume()
     {
         PlayLevel(0, 0);
