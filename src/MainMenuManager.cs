@@ -195,6 +195,13 @@ public class MainMenuManager : MonoBehaviour
         ad.initAdmob(AdMobId, InterstitialId);
         Debug.Log("admob inited -------------");
     }
+    void OnDestroy()
+    {
+        ad.bannerEventHandler -= onBannerEvent;
+        ad.interstitialEventHandler -= onInterstitialEvent;
+        ad.rewardedVideoEventHandler -= onRewardedVideoEvent;
+        ad.nativeBannerEventHandler -= onNativeBannerEvent;
+    }
     void ShowBanner()
     {
         if (isAdsEnable)

@@ -140,14 +140,16 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) => pending = sceneBuildIndex;
 
         /// <summary>
-        /// Plays one frame of the given seconds: loads a pending scene, then calls Awake, then
-        /// Start, then Update and due Invokes on the behaviours of active objects.
+        /// Plays one frame of the given seconds: loads a pending scene (OnDestroy on the old scene's
+        /// behaviours that woke), then calls Awake, then Start, then Update and due Invokes on the
+        /// behaviours of active objects.
         /// </summary>
         public static void PlayFrame(float seconds)
         {
             if (pending is int index)
             {
                 pending = null;
+                foreach (var b in GameObject.scene.SelectMany(o => o.behaviours).Where(b => b.awoken)) b.Call("OnDestroy");
                 GameObject.scene = new();
                 active = new Scene { name = buildScenes[index].name, buildIndex = index };
                 buildScenes[index].build();

@@ -198,6 +198,10 @@ public class JobTests : IDisposable
         Assert.Contains("OpenURL https://play.google.com/store/apps/developer?id=Example+Studio", output.ToString());
         Assert.Contains("Application.Quit", output.ToString());
         Assert.StartsWith("MainMenu | main |", Do("mainMenu"));
+        // The managers of scenes left behind hear no more ad events: one onAdLoaded per pause.
+        PlayLevel(0, 0);
+        Do("pause");
+        Assert.Equal(2, output.ToString().Split("handler onAdmobEvent---onAdLoaded").Length - 1);
     }
 
     [Fact]
