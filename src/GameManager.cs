@@ -145,10 +145,10 @@ public class GameManager : MonoBehaviour
             if (isMissionComplete)
             {
                 missionCompletePanel.SetActive(true);
-                int sb = PlayerPrefs.GetInt("TotalCash");
+                int totalCash = PlayerPrefs.GetInt("TotalCash");
                 // One cash per bump passed: 120 saved plus 8 bumps stores 128.
-                sb = sb + speedBumpPassed;
-                PlayerPrefs.SetInt("TotalCash", sb);
+                totalCash = totalCash + speedBumpPassed;
+                PlayerPrefs.SetInt("TotalCash", totalCash);
                 totalCahComplete.text = PlayerPrefs.GetInt("TotalCash").ToString();
                 passSpeedBumpComplete.text = speedBumpPassed.ToString();
                 totalTimeComplete.text = levelTime[PlayerPrefs.GetInt("LevelID")].ToString();

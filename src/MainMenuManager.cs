@@ -89,9 +89,9 @@ public class MainMenuManager : MonoBehaviour
         // below it as owned, so buying a car also unlocks all earlier cars.
         if (carPrice[veichleNo] <= PlayerPrefs.GetInt("TotalCash"))
         {
-            int i = PlayerPrefs.GetInt("TotalCash");
-            i = i - carPrice[veichleNo];
-            PlayerPrefs.SetInt("TotalCash", i);
+            int totalCash = PlayerPrefs.GetInt("TotalCash");
+            totalCash = totalCash - carPrice[veichleNo];
+            PlayerPrefs.SetInt("TotalCash", totalCash);
             PlayerPrefs.SetInt("CarUnlock", veichleNo);
             totalCashCarPanel.text = PlayerPrefs.GetInt("TotalCash").ToString();
             totalCashLevelPanel.text = PlayerPrefs.GetInt("TotalCash").ToString();
